@@ -58,22 +58,10 @@ namespace Windows.ApplicationModel.Background
         internal BackgroundTaskRegistration(string name)
         {
             Name = name;
-            lock (registrations)
-            {
-                registrations.Add(taskId, this);
-            }
+            registrations.Add(taskId, this);
         }
 
-        public static IReadOnlyDictionary<Guid, IBackgroundTaskRegistration> AllTasks
-        {
-            get
-            {
-                lock (registrations)
-                {
-                    return new Dictionary<Guid, IBackgroundTaskRegistration>(registrations);
-                }
-            }
-        }
+        public static IReadOnlyDictionary<Guid, IBackgroundTaskRegistration> AllTasks { get { return registrations; } }
 
         public string Name { get; }
 
@@ -83,10 +71,7 @@ namespace Windows.ApplicationModel.Background
         /// </summary>
         public void Unregister(bool cancelTask)
         {
-            lock (registrations)
-            {
-                registrations.Remove(taskId);
-            }
+            registrations.Remove(taskId);
         }
     }
 

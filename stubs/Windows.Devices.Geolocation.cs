@@ -35,44 +35,34 @@ namespace Windows.Devices.Geolocation
                 Func<int, double?> part = i => i < parts.Length ? double.Parse(parts[i], CultureInfo.InvariantCulture) : (double?)null;
                 // Only a satellite fix carries an altitude; without one given, the source is unknown.
                 var altitude = part(2);
-                return new Geoposition(new Geocoordinate(
-                    part(0).Value,
-                    part(1).Value,
-                    altitude,
-                    part(3) ?? DesiredAccuracyInMeters ?? 0,
-                    altitude.HasValue ? PositionSource.Satellite : PositionSource.Unknown,
-                    DateTimeOffset.Now));
+                return new Geoposition
+                {
+                    Coordinate = new Geocoordinate
+                    {
+                        Latitude = part(0).Value,
+                        Longitude = part(1).Value,
+                        Altitude = altitude,
+                        Accuracy = part(3) ?? DesiredAccuracyInMeters ?? 0,
+                        PositionSource = altitude.HasValue ? PositionSource.Satellite : PositionSource.Unknown,
+                        Timestamp = DateTimeOffset.Now
+                    }
+                };
             }).AsAsyncOperation();
         }
     }
 
     public sealed class Geoposition
     {
-        internal Geoposition(Geocoordinate coordinate)
-        {
-            Coordinate = coordinate;
-        }
-
-        public Geocoordinate Coordinate { get; }
+        public Geocoordinate Coordinate { get; internal set; }
     }
 
     public sealed class Geocoordinate
     {
-        internal Geocoordinate(double latitude, double longitude, double? altitude, double accuracy, PositionSource positionSource, DateTimeOffset timestamp)
-        {
-            Latitude = latitude;
-            Longitude = longitude;
-            Altitude = altitude;
-            Accuracy = accuracy;
-            PositionSource = positionSource;
-            Timestamp = timestamp;
-        }
-
-        public double Latitude { get; }
-        public double Longitude { get; }
-        public double? Altitude { get; }
-        public double Accuracy { get; }
-        public PositionSource PositionSource { get; }
-        public DateTimeOffset Timestamp { get; }
+        public double Latitude { get; internal set; }
+        public double Longitude { get; internal set; }
+        public double? Altitude { get; internal set; }
+        public double Accuracy { get; internal set; }
+        public PositionSource PositionSource { get; internal set; }
+        public DateTimeOffset Timestamp { get; internal set; }
     }
 }

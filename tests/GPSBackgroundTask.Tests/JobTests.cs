@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading.Tasks;
+using Windows.ApplicationModel.Background;
+using Windows.Devices.Geolocation;
+using Xunit;
+
+// The tests share the process-wide local folder and location fix.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace GPSBackgroundTask.Tests
+{
+    /// <summary>
+    /// Each test starts from an empty local folder of its own.
+    /// </summary>
+    public abstract class LocalFolderTest
+    {
+        protected readonly string folder = Path.Combine(Path.GetTempPath(), "gps-tests-" + Guid.NewGuid());
+
+        protected LocalFolderTest()
+        {
+            Environment.SetEnvironmentVariable("WINRT_LOCAL_FOLDER", folder);
+            Environment.SetEnvironmentVariable("WINRT_GEOLOCATION_FIX", null);
+        }
+
+        /// <summary>
+        /// The save is fire-and-forget: polls until count positions are stored, for 5 s at most.
+        /// </summary>
+        protected static async Task<IList<GPSElement>> WaitForPositions(int count)
+        {
+            var watch = Stopwatch.StartNew();
+            var positions = await DataManager.RetrieveDataAsync();
+            while (positions.Count < count && watch.ElapsedMilliseconds < 5000)
+            {
+                await Task.Delay(20);
+                positions = await DataManager.RetrieveDataAsync();
+            }
+            return positions;
+        }
+
+        protected static async Task<BackgroundTaskInstance> RunTask(string fix)
+        {
+            Environment.SetEnvironmentVariable("WINRT_GEOLOCATION_FIX", fix);
+            var instance = new BackgroundTaskInstance();
+            new GPSTask().Run(instance);
+            await instance.Deferral.Completion.WaitAsync(TimeSpan.FromSeconds(15));
+            return instance;
+        }
+    }
+
+    public class GPSTaskTests : LocalFolderTest
+    {
+        [Fact]
+        public async Task Run_stores_the_fix_of_the_location_device()
+        {
+            await RunTask("47.62,-122.35,56,5");
+
+            var stored = Assert.Single(await WaitForPositions(1));
+            Assert.Equal(47.62, stored.Latitude);
+            Assert.Equal(-122.35, stored.Longitude);
+            Assert.Equal(56, stored.Altitude);
+            Assert.Equal(5, stored.Accuracy);
+        }
+
+        [Fact]
+        public async Task Run_with_location_off_stores_nothing_and_completes_the_deferral()
+        {
+            await RunTask(null);
+
+            Assert.Empty(await DataManager.RetrieveDataAsync());
+        }
+
+        [Fact]
+        public void IsTaskRegistered_follows_registration_and_Unregister()
+        {
+            Assert.False(GPSTask.IsTaskRegistered());
+            new BackgroundTaskBuilder { Name = "ezGPS_GPSBackgroundTask", TaskEntryPoint = "GPSBackgroundTask.GPSTask" }.Register();
+            Assert.True(GPSTask.IsTaskRegistered());
+
+            GPSTask.Unregister();
+
+            Assert.False(GPSTask.IsTaskRegistered());
+        }
+    }
+
+    public class DataManagerTests : LocalFolderTest
+    {
+        [Fact]
+        public async Task SaveDataAsync_then_RetrieveDataAsync_returns_the_positions()
+        {
+            Assert.True(await DataManager.SaveDataAsync(new List<GPSElement> { new GPSElement { Latitude = 1 }, new GPSElement { Latitude = 2 } }));
+
+            var positions = await WaitForPositions(2);
+            Assert.Equal(new[] { 1.0, 2.0 }, new[] { positions[0].Latitude, positions[1].Latitude });
+        }
+
+        [Fact]
+        public async Task RetrieveDataAsync_on_an_unreadable_file_returns_an_empty_list()
+        {
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, Constants.GPS_FILE_NAME), "not json");
+
+            Assert.Empty(await DataManager.RetrieveDataAsync());
+        }
+
+        [Fact]
+        public async Task ReadDataAsync_is_true_when_the_file_can_be_read()
+        {
+            Assert.True(await DataManager.ReadDataAsync());
+        }
+    }
+}
