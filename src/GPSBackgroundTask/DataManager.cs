@@ -88,7 +88,7 @@ namespace GPSBackgroundTask
 
                     // Any read or parse error leaves positions as the empty list, so a later save
                     // overwrites an unreadable file.
-                    positions = await GPSDataSerializer.DeserializeFromJsonFile<IList<GPSElement>>(Constants.GPS_FILE_NAME);
+                    positions = await GPSDataSerializer.DeserializeFromJsonFile<List<GPSElement>>(Constants.GPS_FILE_NAME);
                 }
                 catch (System.Exception ex)
                 {

@@ -73,6 +73,21 @@ namespace GPSBackgroundTask.Tests
         }
 
         [Fact]
+        public async Task Register_appends_each_position_in_order()
+        {
+            var geolocator = new Geolocator();
+            Environment.SetEnvironmentVariable("WINRT_GEOLOCATION_FIX", "47.62,-122.35");
+            GPSTask.Register(await geolocator.GetGeopositionAsync(TimeSpan.Zero, TimeSpan.FromSeconds(1)));
+            await WaitForPositions(1);
+            Environment.SetEnvironmentVariable("WINRT_GEOLOCATION_FIX", "48.85,2.29");
+            GPSTask.Register(await geolocator.GetGeopositionAsync(TimeSpan.Zero, TimeSpan.FromSeconds(1)));
+
+            var positions = await WaitForPositions(2);
+            Assert.Equal(new[] { 47.62, 48.85 }, new[] { positions[0].Latitude, positions[1].Latitude });
+            Assert.Equal(new[] { -122.35, 2.29 }, new[] { positions[0].Longitude, positions[1].Longitude });
+        }
+
+        [Fact]
         public void IsTaskRegistered_follows_registration_and_Unregister()
         {
             Assert.False(GPSTask.IsTaskRegistered());
