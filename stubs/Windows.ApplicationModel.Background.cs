@@ -1,6 +1,6 @@
-// Stand-in for the Windows Runtime's Windows.ApplicationModel.Background, the host's side of
-// background tasks: registrations are kept in a list in memory for the life of the process, and
-// BackgroundTaskInstance is what the host hands to IBackgroundTask.Run, its deferral awaitable.
+// Stand-in for Windows.ApplicationModel.Background, the host's side of background tasks:
+// registrations are a list in memory for the life of the process; BackgroundTaskInstance is what
+// the host hands to Run, and the host awaits its Deferral.Completion.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -26,9 +26,6 @@ namespace Windows.ApplicationModel.Background
     {
         private readonly TaskCompletionSource<bool> completion = new TaskCompletionSource<bool>();
 
-        /// <summary>
-        /// Completes when the task calls Complete; the host awaits it.
-        /// </summary>
         public Task Completion { get { return completion.Task; } }
 
         public void Complete()
@@ -39,9 +36,6 @@ namespace Windows.ApplicationModel.Background
 
     public sealed class BackgroundTaskInstance : IBackgroundTaskInstance
     {
-        /// <summary>
-        /// The deferral the task took, null until it takes one.
-        /// </summary>
         public BackgroundTaskDeferral Deferral { get; private set; }
 
         public BackgroundTaskDeferral GetDeferral()
@@ -55,23 +49,20 @@ namespace Windows.ApplicationModel.Background
         private static readonly Dictionary<Guid, IBackgroundTaskRegistration> registrations = new Dictionary<Guid, IBackgroundTaskRegistration>();
         private readonly Guid taskId = Guid.NewGuid();
 
-        internal BackgroundTaskRegistration(string name)
-        {
-            Name = name;
-            registrations.Add(taskId, this);
-        }
-
         public static IReadOnlyDictionary<Guid, IBackgroundTaskRegistration> AllTasks { get { return registrations; } }
 
-        public string Name { get; }
+        public string Name { get; internal set; }
 
-        /// <summary>
-        /// Removes the registration. The stand-in runs no instance on its own, so cancelTask has
-        /// nothing to cancel.
-        /// </summary>
+        // The stand-in starts no instance of its own, so there is none to cancel.
         public void Unregister(bool cancelTask)
         {
             registrations.Remove(taskId);
+        }
+
+        internal BackgroundTaskRegistration Add()
+        {
+            registrations.Add(taskId, this);
+            return this;
         }
     }
 
@@ -82,7 +73,7 @@ namespace Windows.ApplicationModel.Background
 
         public BackgroundTaskRegistration Register()
         {
-            return new BackgroundTaskRegistration(Name);
+            return new BackgroundTaskRegistration { Name = Name }.Add();
         }
     }
 }

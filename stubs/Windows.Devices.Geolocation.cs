@@ -1,7 +1,6 @@
-// Stand-in for the Windows Runtime's Windows.Devices.Geolocation: the location device. Its fix is
-// given from outside at each call, in the environment variable WINRT_GEOLOCATION_FIX as
-// "lat,lon[,alt[,accuracy]]" (invariant culture), and stamped with the time of the call. With no
-// fix given, location is off and GetGeopositionAsync throws, as Windows does when access is denied.
+// Stand-in for Windows.Devices.Geolocation, the location device. Each call takes the fix that a
+// person gives in $WINRT_GEOLOCATION_FIX as "lat,lon[,alt[,accuracy]]", stamped with the time of
+// the call; with none given, location is off and the call throws, as Windows denies access.
 using System;
 using System.Globalization;
 using System.Threading.Tasks;
@@ -9,14 +8,7 @@ using Windows.Foundation;
 
 namespace Windows.Devices.Geolocation
 {
-    public enum PositionSource
-    {
-        Cellular = 0,
-        Satellite = 1,
-        WiFi = 2,
-        IPAddress = 3,
-        Unknown = 4
-    }
+    public enum PositionSource { Cellular, Satellite, WiFi, IPAddress, Unknown }
 
     public sealed class Geolocator
     {
@@ -33,20 +25,12 @@ namespace Windows.Devices.Geolocation
                 }
                 var parts = fix.Split(',');
                 Func<int, double?> part = i => i < parts.Length ? double.Parse(parts[i], CultureInfo.InvariantCulture) : (double?)null;
-                // Only a satellite fix carries an altitude; without one given, the source is unknown.
-                var altitude = part(2);
-                return new Geoposition
-                {
-                    Coordinate = new Geocoordinate
-                    {
-                        Latitude = part(0).Value,
-                        Longitude = part(1).Value,
-                        Altitude = altitude,
-                        Accuracy = part(3) ?? DesiredAccuracyInMeters ?? 0,
-                        PositionSource = altitude.HasValue ? PositionSource.Satellite : PositionSource.Unknown,
-                        Timestamp = DateTimeOffset.Now
-                    }
-                };
+                // Only a satellite fix carries an altitude.
+                var coordinate = new Geocoordinate { Latitude = part(0).Value, Longitude = part(1).Value, Altitude = part(2) };
+                coordinate.Accuracy = part(3) ?? DesiredAccuracyInMeters ?? 0;
+                coordinate.PositionSource = coordinate.Altitude.HasValue ? PositionSource.Satellite : PositionSource.Unknown;
+                coordinate.Timestamp = DateTimeOffset.Now;
+                return new Geoposition { Coordinate = coordinate };
             }).AsAsyncOperation();
         }
     }

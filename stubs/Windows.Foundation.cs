@@ -1,6 +1,5 @@
-// Stand-in for the Windows Runtime's Windows.Foundation and its .NET bridge
-// (System.WindowsRuntimeSystemExtensions), which do not exist off Windows: an
-// IAsyncOperation<T> is a Task<T> that can be awaited as the task's files await it.
+// Stand-in for Windows.Foundation and its .NET bridge: an IAsyncOperation<T> is a Task<T>,
+// awaitable as the task's files await it.
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Windows.Foundation;
@@ -19,21 +18,16 @@ namespace System
     {
         public static IAsyncOperation<TResult> AsAsyncOperation<TResult>(this Task<TResult> source)
         {
-            return new TaskOperation<TResult>(source);
+            return new TaskOperation<TResult> { Task = source };
         }
 
         private sealed class TaskOperation<TResult> : IAsyncOperation<TResult>
         {
-            private readonly Task<TResult> task;
-
-            public TaskOperation(Task<TResult> task)
-            {
-                this.task = task;
-            }
+            public Task<TResult> Task;
 
             public TaskAwaiter<TResult> GetAwaiter()
             {
-                return task.GetAwaiter();
+                return Task.GetAwaiter();
             }
         }
     }

@@ -1,8 +1,6 @@
-// Stand-in for the Windows Runtime's Windows.Storage and its .NET bridge
-// (System.IO.WindowsRuntimeStorageExtensions): the app's local folder is a real folder on disk,
-// the one named by the environment variable WINRT_LOCAL_FOLDER, else
-// <local application data>/GPSBackgroundTask/LocalState. Files are opened with read/write
-// sharing, as a reader and the fire-and-forget writer may have the same file open.
+// Stand-in for Windows.Storage and its .NET bridge: the local folder is a real folder,
+// $WINRT_LOCAL_FOLDER or <local app data>/GPSBackgroundTask/LocalState. Files are shared for
+// read and write, as a reader and the fire-and-forget writer may hold one file at once.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -11,11 +9,7 @@ using Windows.Storage;
 
 namespace Windows.Storage
 {
-    public enum CreationCollisionOption
-    {
-        ReplaceExisting = 1,
-        OpenIfExists = 3
-    }
+    public enum CreationCollisionOption { ReplaceExisting = 1, OpenIfExists = 3 }
 
     public sealed class ApplicationData
     {
@@ -30,65 +24,48 @@ namespace Windows.Storage
                 {
                     path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "GPSBackgroundTask", "LocalState");
                 }
-                Directory.CreateDirectory(path);
-                return new StorageFolder(path);
+                return new StorageFolder { Path = Directory.CreateDirectory(path).FullName };
             }
         }
     }
 
     public sealed class StorageFolder
     {
-        internal StorageFolder(string path)
-        {
-            Path = path;
-        }
-
-        public string Path { get; }
+        public string Path { get; internal set; }
 
         public IAsyncOperation<StorageFile> CreateFileAsync(string desiredName, CreationCollisionOption options)
         {
-            var path = System.IO.Path.Combine(Path, desiredName);
+            var file = new StorageFile { Path = System.IO.Path.Combine(Path, desiredName) };
             var mode = options == CreationCollisionOption.ReplaceExisting ? FileMode.Create : FileMode.OpenOrCreate;
-            return Task.Run(() =>
-            {
-                new FileStream(path, mode, FileAccess.Write, FileShare.ReadWrite).Dispose();
-                return new StorageFile(path);
-            }).AsAsyncOperation();
+            return Task.Run(() => { file.Open(mode, FileAccess.Write).Dispose(); return file; }).AsAsyncOperation();
         }
 
         public IAsyncOperation<StorageFile> GetFileAsync(string name)
         {
-            var path = System.IO.Path.Combine(Path, name);
-            return Task.Run(() =>
-            {
-                if (!File.Exists(path))
-                {
-                    throw new FileNotFoundException("The file does not exist in the local folder.", path);
-                }
-                return new StorageFile(path);
-            }).AsAsyncOperation();
+            var file = new StorageFile { Path = System.IO.Path.Combine(Path, name) };
+            return Task.Run(() => File.Exists(file.Path) ? file : throw new FileNotFoundException(file.Path)).AsAsyncOperation();
         }
     }
 
     public sealed class StorageFile
     {
-        internal StorageFile(string path)
-        {
-            Path = path;
-        }
+        public string Path { get; internal set; }
 
-        public string Path { get; }
+        internal Stream Open(FileMode mode, FileAccess access)
+        {
+            return new FileStream(Path, mode, access, FileShare.ReadWrite);
+        }
     }
 
     public static class FileIO
     {
         public static IAsyncOperation<string> ReadTextAsync(StorageFile file)
         {
-            return Task.Run(async () =>
+            return Task.Run(() =>
             {
-                using (var reader = new StreamReader(new FileStream(file.Path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                using (var reader = new StreamReader(file.Open(FileMode.Open, FileAccess.Read)))
                 {
-                    return await reader.ReadToEndAsync();
+                    return reader.ReadToEnd();
                 }
             }).AsAsyncOperation();
         }
@@ -101,7 +78,7 @@ namespace System.IO
     {
         public static Task<Stream> OpenStreamForWriteAsync(this StorageFile windowsRuntimeFile)
         {
-            return Task.Run(() => (Stream)new FileStream(windowsRuntimeFile.Path, FileMode.Open, FileAccess.Write, FileShare.ReadWrite));
+            return Task.Run(() => windowsRuntimeFile.Open(FileMode.Open, FileAccess.Write));
         }
     }
 }

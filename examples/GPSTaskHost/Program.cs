@@ -7,9 +7,7 @@ using Windows.ApplicationModel.Background;
 namespace GPSTaskHost
 {
     /// <summary>
-    /// Does the host's part on the stand-in: registers the task, runs it once for each fix given
-    /// on the command line (lat,lon[,alt[,accuracy]]; empty or "off" for location turned off),
-    /// lists the stored positions and unregisters the task.
+    /// Does the host's part on the stand-in for each fix given (lat,lon[,alt[,accuracy]], or off)
     /// </summary>
     public static class Program
     {
@@ -22,25 +20,22 @@ namespace GPSTaskHost
             {
                 Environment.SetEnvironmentVariable("WINRT_GEOLOCATION_FIX", fix == "off" ? null : fix);
                 var stored = (await DataManager.RetrieveDataAsync()).Count;
-
                 var instance = new BackgroundTaskInstance();
                 new GPSTask().Run(instance);
                 await instance.Deferral.Completion;
 
-                // The save is fire-and-forget: keep the process alive until it lands, 2 s at most.
+                // The save is fire-and-forget: wait for it, 2 s at most.
                 var watch = Stopwatch.StartNew();
                 while ((await DataManager.RetrieveDataAsync()).Count == stored && watch.ElapsedMilliseconds < 2000)
                 {
                     await Task.Delay(20);
                 }
-                Console.WriteLine("Ran with fix '" + fix + "'");
             }
 
             Console.WriteLine("Data file read: " + await DataManager.ReadDataAsync());
-            foreach (var position in await DataManager.RetrieveDataAsync())
+            foreach (var p in await DataManager.RetrieveDataAsync())
             {
-                Console.WriteLine(position.Timestamp + "  lat " + position.Latitude + "  lon " + position.Longitude
-                    + "  alt " + position.Altitude + "  accuracy " + position.Accuracy + "  source " + position.PositionStatus);
+                Console.WriteLine($"{p.Timestamp}  lat {p.Latitude}  lon {p.Longitude}  alt {p.Altitude}  accuracy {p.Accuracy}  source {p.PositionStatus}");
             }
 
             GPSTask.Unregister();

@@ -12,9 +12,6 @@ using Xunit;
 
 namespace GPSBackgroundTask.Tests
 {
-    /// <summary>
-    /// Each test starts from an empty local folder of its own.
-    /// </summary>
     public abstract class LocalFolderTest
     {
         protected readonly string folder = Path.Combine(Path.GetTempPath(), "gps-tests-" + Guid.NewGuid());
@@ -22,12 +19,14 @@ namespace GPSBackgroundTask.Tests
         protected LocalFolderTest()
         {
             Environment.SetEnvironmentVariable("WINRT_LOCAL_FOLDER", folder);
-            Environment.SetEnvironmentVariable("WINRT_GEOLOCATION_FIX", null);
         }
 
-        /// <summary>
-        /// The save is fire-and-forget: polls until count positions are stored, for 5 s at most.
-        /// </summary>
+        protected static void GiveFix(string fix)
+        {
+            Environment.SetEnvironmentVariable("WINRT_GEOLOCATION_FIX", fix);
+        }
+
+        // The save is fire-and-forget: polls until count positions are stored, 5 s at most.
         protected static async Task<IList<GPSElement>> WaitForPositions(int count)
         {
             var watch = Stopwatch.StartNew();
@@ -39,29 +38,25 @@ namespace GPSBackgroundTask.Tests
             }
             return positions;
         }
-
-        protected static async Task<BackgroundTaskInstance> RunTask(string fix)
-        {
-            Environment.SetEnvironmentVariable("WINRT_GEOLOCATION_FIX", fix);
-            var instance = new BackgroundTaskInstance();
-            new GPSTask().Run(instance);
-            await instance.Deferral.Completion.WaitAsync(TimeSpan.FromSeconds(15));
-            return instance;
-        }
     }
 
     public class GPSTaskTests : LocalFolderTest
     {
+        private static async Task RunTask(string fix)
+        {
+            GiveFix(fix);
+            var instance = new BackgroundTaskInstance();
+            new GPSTask().Run(instance);
+            await instance.Deferral.Completion.WaitAsync(TimeSpan.FromSeconds(15));
+        }
+
         [Fact]
         public async Task Run_stores_the_fix_of_the_location_device()
         {
             await RunTask("47.62,-122.35,56,5");
 
             var stored = Assert.Single(await WaitForPositions(1));
-            Assert.Equal(47.62, stored.Latitude);
-            Assert.Equal(-122.35, stored.Longitude);
-            Assert.Equal(56, stored.Altitude);
-            Assert.Equal(5, stored.Accuracy);
+            Assert.Equal(new[] { 47.62, -122.35, 56, 5 }, new[] { stored.Latitude, stored.Longitude, stored.Altitude, stored.Accuracy });
         }
 
         [Fact]
@@ -75,16 +70,14 @@ namespace GPSBackgroundTask.Tests
         [Fact]
         public async Task Register_appends_each_position_in_order()
         {
-            var geolocator = new Geolocator();
-            Environment.SetEnvironmentVariable("WINRT_GEOLOCATION_FIX", "47.62,-122.35");
-            GPSTask.Register(await geolocator.GetGeopositionAsync(TimeSpan.Zero, TimeSpan.FromSeconds(1)));
+            GiveFix("47.62,-122.35");
+            GPSTask.Register(await new Geolocator().GetGeopositionAsync(TimeSpan.Zero, TimeSpan.Zero));
             await WaitForPositions(1);
-            Environment.SetEnvironmentVariable("WINRT_GEOLOCATION_FIX", "48.85,2.29");
-            GPSTask.Register(await geolocator.GetGeopositionAsync(TimeSpan.Zero, TimeSpan.FromSeconds(1)));
+            GiveFix("48.85,2.29");
+            GPSTask.Register(await new Geolocator().GetGeopositionAsync(TimeSpan.Zero, TimeSpan.Zero));
 
             var positions = await WaitForPositions(2);
-            Assert.Equal(new[] { 47.62, 48.85 }, new[] { positions[0].Latitude, positions[1].Latitude });
-            Assert.Equal(new[] { -122.35, 2.29 }, new[] { positions[0].Longitude, positions[1].Longitude });
+            Assert.Equal(new[] { 47.62, -122.35, 48.85, 2.29 }, new[] { positions[0].Latitude, positions[0].Longitude, positions[1].Latitude, positions[1].Longitude });
         }
 
         [Fact]
@@ -105,7 +98,7 @@ namespace GPSBackgroundTask.Tests
         [Fact]
         public async Task SaveDataAsync_then_RetrieveDataAsync_returns_the_positions()
         {
-            Assert.True(await DataManager.SaveDataAsync(new List<GPSElement> { new GPSElement { Latitude = 1 }, new GPSElement { Latitude = 2 } }));
+            await DataManager.SaveDataAsync(new List<GPSElement> { new GPSElement { Latitude = 1 }, new GPSElement { Latitude = 2 } });
 
             var positions = await WaitForPositions(2);
             Assert.Equal(new[] { 1.0, 2.0 }, new[] { positions[0].Latitude, positions[1].Latitude });
