@@ -31,7 +31,7 @@ namespace Windows.Storage
 
     public sealed class StorageFolder
     {
-        public string Path { get; internal set; }
+        internal string Path { get; set; }
 
         public IAsyncOperation<StorageFile> CreateFileAsync(string desiredName, CreationCollisionOption options)
         {
@@ -49,7 +49,7 @@ namespace Windows.Storage
 
     public sealed class StorageFile
     {
-        public string Path { get; internal set; }
+        internal string Path { get; set; }
 
         internal Stream Open(FileMode mode, FileAccess access)
         {
