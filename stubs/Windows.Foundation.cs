@@ -1,5 +1,5 @@
-// Stand-in for Windows.Foundation and its .NET bridge: an IAsyncOperation<T> is a Task<T>,
-// awaitable as the task's files await it.
+// Stand-in for Windows.Foundation and its .NET bridge: an IAsyncOperation<T> is a Task<T> and an
+// IAsyncAction a Task, awaitable as the task's files await them.
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Windows.Foundation;
@@ -10,6 +10,11 @@ namespace Windows.Foundation
     {
         TaskAwaiter<TResult> GetAwaiter();
     }
+
+    public interface IAsyncAction
+    {
+        TaskAwaiter GetAwaiter();
+    }
 }
 
 namespace System
@@ -19,6 +24,21 @@ namespace System
         public static IAsyncOperation<TResult> AsAsyncOperation<TResult>(this Task<TResult> source)
         {
             return new TaskOperation<TResult> { Task = source };
+        }
+
+        public static IAsyncAction AsAsyncAction(this Task source)
+        {
+            return new TaskAction { Task = source };
+        }
+
+        private sealed class TaskAction : IAsyncAction
+        {
+            public Task Task;
+
+            public TaskAwaiter GetAwaiter()
+            {
+                return Task.GetAwaiter();
+            }
         }
 
         private sealed class TaskOperation<TResult> : IAsyncOperation<TResult>

@@ -1,6 +1,6 @@
 // Stand-in for Windows.Storage and its .NET bridge: the local folder is a real folder,
 // $WINRT_LOCAL_FOLDER or <local app data>/GPSBackgroundTask/LocalState. Files are shared for
-// read and write, as a reader and the fire-and-forget writer may hold one file at once.
+// read and write, as the app and its background task may hold one file at once.
 using System;
 using System.IO;
 using System.Threading.Tasks;

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Threading.Tasks;
 using GPSBackgroundTask;
 using Windows.ApplicationModel.Background;
@@ -19,17 +18,9 @@ namespace GPSTaskHost
             foreach (var fix in args)
             {
                 Environment.SetEnvironmentVariable("WINRT_GEOLOCATION_FIX", fix == "off" ? null : fix);
-                var stored = (await DataManager.RetrieveDataAsync()).Count;
                 var instance = new BackgroundTaskInstance();
                 new GPSTask().Run(instance);
                 await instance.Deferral.Completion;
-
-                // The save is fire-and-forget: wait for it, 2 s at most.
-                var watch = Stopwatch.StartNew();
-                while ((await DataManager.RetrieveDataAsync()).Count == stored && watch.ElapsedMilliseconds < 2000)
-                {
-                    await Task.Delay(20);
-                }
             }
 
             Console.WriteLine("Data file read: " + await DataManager.ReadDataAsync());

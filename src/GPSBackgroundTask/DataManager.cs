@@ -31,16 +31,24 @@ namespace GPSBackgroundTask
         /// <returns>True on success, false on failure</returns>
         public static IAsyncOperation<bool> SaveDataAsync(IList<GPSElement> positions)
         {
-            // Saving is fire-and-forget, so the true returned below only means the write was
-            // started.
-            Debug.WriteLine("Serializing to " + Constants.GPS_FILE_NAME);
+            return Task.Run(async () =>
+            {
+                Debug.WriteLine("Serializing to " + Constants.GPS_FILE_NAME);
 
-            // Serialize to file
-            GPSDataSerializer.SaveToJsonFile(positions, Constants.GPS_FILE_NAME);
+                try
+                {
+                    // Serialize to file
+                    await GPSDataSerializer.SaveToJsonFile(positions, Constants.GPS_FILE_NAME);
+                }
+                catch (System.Exception)
+                {
+                    return false;
+                }
 
-            Debug.WriteLine("Locations were saved to file");
+                Debug.WriteLine("Locations were saved to file");
 
-            return Task.FromResult(true).AsAsyncOperation();
+                return true;
+            }).AsAsyncOperation();
         }
 
         /// <summary>

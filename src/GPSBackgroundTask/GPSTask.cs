@@ -2,6 +2,7 @@ using System;
 using Windows.ApplicationModel.Background;
 using Windows.Devices.Geolocation;
 using System.Diagnostics;
+using System.Threading.Tasks;
 using Windows.Storage;
 using Windows.Foundation;
 using Windows.Networking.PushNotifications;
@@ -32,38 +33,38 @@ namespace GPSBackgroundTask
         }
 
         /// <summary>
-        /// async void: callers cannot await the save, so Run may complete its deferral before the
-        /// file is written.
+        /// Completes when the save is done, so Run can await it before completing its deferral.
         /// </summary>
-        public static async void Register(Geoposition position)
+        public static IAsyncAction Register(Geoposition position)
         {
-            // Reads the whole list, appends one element and rewrites the file; two overlapping
-            // runs can drop a position.
-            var positions = await DataManager.RetrieveDataAsync();
-
-            GPSElement element = new GPSElement()
+            return Task.Run(async () =>
             {
-                PositionStatus = position.Coordinate.PositionSource,
-                Longitude = position.Coordinate.Longitude,
-                Latitude = position.Coordinate.Latitude,
-                Altitude = position.Coordinate.Altitude ?? 0,
-                Accuracy = position.Coordinate.Accuracy,
-                Timestamp = position.Coordinate.Timestamp
-            };
+                // Reads the whole list, appends one element and rewrites the file; two overlapping
+                // runs can drop a position.
+                var positions = await DataManager.RetrieveDataAsync();
 
-            // Add the element to the collection
-            positions.Add(element);
+                GPSElement element = new GPSElement()
+                {
+                    PositionStatus = position.Coordinate.PositionSource,
+                    Longitude = position.Coordinate.Longitude,
+                    Latitude = position.Coordinate.Latitude,
+                    Altitude = position.Coordinate.Altitude ?? 0,
+                    Accuracy = position.Coordinate.Accuracy,
+                    Timestamp = position.Coordinate.Timestamp
+                };
 
-            // SaveDataAsync always yields true here, so this branch is not reached on a write
-            // failure.
-            if (!await DataManager.SaveDataAsync(positions))
-            {
-                Debug.WriteLine("GPSBackgroundTask: Could not save the positions");
+                // Add the element to the collection
+                positions.Add(element);
 
-                // Return since this operation did not succeed
-                return;
-            }
+                if (!await DataManager.SaveDataAsync(positions))
+                {
+                    Debug.WriteLine("GPSBackgroundTask: Could not save the positions");
 
+                    // Return since this operation did not succeed
+                    return;
+                }
+
+            }).AsAsyncAction();
         }
         public static void Unregister()
         {
@@ -99,7 +100,7 @@ namespace GPSBackgroundTask
                 Geoposition position = await geolocator.GetGeopositionAsync(TimeSpan.FromMinutes(5), TimeSpan.FromSeconds(10));
                 if (position != null)
                 {
-                    GPSTask.Register(position);
+                    await GPSTask.Register(position);
                 }
             }
             catch (Exception ex)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Threading.Tasks;
 using Windows.ApplicationModel.Background;
@@ -25,19 +24,6 @@ namespace GPSBackgroundTask.Tests
         {
             Environment.SetEnvironmentVariable("WINRT_GEOLOCATION_FIX", fix);
         }
-
-        // The save is fire-and-forget: polls until count positions are stored, 5 s at most.
-        protected static async Task<IList<GPSElement>> WaitForPositions(int count)
-        {
-            var watch = Stopwatch.StartNew();
-            var positions = await DataManager.RetrieveDataAsync();
-            while (positions.Count < count && watch.ElapsedMilliseconds < 5000)
-            {
-                await Task.Delay(20);
-                positions = await DataManager.RetrieveDataAsync();
-            }
-            return positions;
-        }
     }
 
     public class GPSTaskTests : LocalFolderTest
@@ -55,7 +41,7 @@ namespace GPSBackgroundTask.Tests
         {
             await RunTask("47.62,-122.35,56,5");
 
-            var stored = Assert.Single(await WaitForPositions(1));
+            var stored = Assert.Single(await DataManager.RetrieveDataAsync());
             Assert.Equal(new[] { 47.62, -122.35, 56, 5 }, new[] { stored.Latitude, stored.Longitude, stored.Altitude, stored.Accuracy });
         }
 
@@ -71,12 +57,11 @@ namespace GPSBackgroundTask.Tests
         public async Task Register_appends_each_position_in_order()
         {
             GiveFix("47.62,-122.35");
-            GPSTask.Register(await new Geolocator().GetGeopositionAsync(TimeSpan.Zero, TimeSpan.Zero));
-            await WaitForPositions(1);
+            await GPSTask.Register(await new Geolocator().GetGeopositionAsync(TimeSpan.Zero, TimeSpan.Zero));
             GiveFix("48.85,2.29");
-            GPSTask.Register(await new Geolocator().GetGeopositionAsync(TimeSpan.Zero, TimeSpan.Zero));
+            await GPSTask.Register(await new Geolocator().GetGeopositionAsync(TimeSpan.Zero, TimeSpan.Zero));
 
-            var positions = await WaitForPositions(2);
+            var positions = await DataManager.RetrieveDataAsync();
             Assert.Equal(new[] { 47.62, -122.35, 48.85, 2.29 }, new[] { positions[0].Latitude, positions[0].Longitude, positions[1].Latitude, positions[1].Longitude });
         }
 
@@ -100,8 +85,16 @@ namespace GPSBackgroundTask.Tests
         {
             await DataManager.SaveDataAsync(new List<GPSElement> { new GPSElement { Latitude = 1 }, new GPSElement { Latitude = 2 } });
 
-            var positions = await WaitForPositions(2);
+            var positions = await DataManager.RetrieveDataAsync();
             Assert.Equal(new[] { 1.0, 2.0 }, new[] { positions[0].Latitude, positions[1].Latitude });
+        }
+
+        [Fact]
+        public async Task SaveDataAsync_is_false_when_the_file_cannot_be_written()
+        {
+            Directory.CreateDirectory(Path.Combine(folder, Constants.GPS_FILE_NAME));
+
+            Assert.False(await DataManager.SaveDataAsync(new List<GPSElement> { new GPSElement() }));
         }
 
         [Fact]

@@ -11,10 +11,9 @@ namespace ezGPS.Serializer
     internal class GPSDataSerializer
     {
         /// <summary>
-        /// async void: the write runs after the caller returns, and exceptions are not observed by
-        /// it.
+        /// Completes when the file is written; a failed write faults the returned task.
         /// </summary>
-        public async static void SaveToJsonFile(object obj, string filename)
+        public async static Task SaveToJsonFile(object obj, string filename)
         {
             string json = Serialize(obj);
 
