@@ -1,6 +1,5 @@
 // Stand-in for Windows.Storage and its .NET bridge: the local folder is a real folder,
-// $WINRT_LOCAL_FOLDER or <local app data>/GPSBackgroundTask/LocalState. Files are shared for
-// read and write, as the app and its background task may hold one file at once.
+// $WINRT_LOCAL_FOLDER or <local app data>/GPSBackgroundTask/LocalState.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -53,7 +52,7 @@ namespace Windows.Storage
 
         internal Stream Open(FileMode mode, FileAccess access)
         {
-            return new FileStream(Path, mode, access, FileShare.ReadWrite);
+            return new FileStream(Path, mode, access);
         }
     }
 
