@@ -68,7 +68,7 @@ namespace GPSBackgroundTask
                     // counts as found.
                     StorageFile storageFile = await folder.CreateFileAsync(Constants.GPS_FILE_NAME, CreationCollisionOption.OpenIfExists);
 
-                    var filecontents = await FileIO.ReadTextAsync(storageFile);
+                    await FileIO.ReadTextAsync(storageFile);
 
                     datafilefound = true;
                 }
@@ -92,7 +92,7 @@ namespace GPSBackgroundTask
 
                     // Ensures the file exists; a new empty file fails to deserialize and the empty
                     // list is returned.
-                    StorageFile storageFile = await folder.CreateFileAsync(Constants.GPS_FILE_NAME, CreationCollisionOption.OpenIfExists);
+                    await folder.CreateFileAsync(Constants.GPS_FILE_NAME, CreationCollisionOption.OpenIfExists);
 
                     // Any read or parse error leaves positions as the empty list, so a later save
                     // overwrites an unreadable file.
