@@ -72,7 +72,7 @@ namespace GPSBackgroundTask
 
                     datafilefound = true;
                 }
-                catch (System.Exception ex)
+                catch (System.Exception)
                 {
                 }
                 return datafilefound;
@@ -98,7 +98,7 @@ namespace GPSBackgroundTask
                     // overwrites an unreadable file.
                     positions = await GPSDataSerializer.DeserializeFromJsonFile<List<GPSElement>>(Constants.GPS_FILE_NAME);
                 }
-                catch (System.Exception ex)
+                catch (System.Exception)
                 {
                 }
                 return positions;

@@ -103,7 +103,7 @@ namespace GPSBackgroundTask
                     await GPSTask.Register(position);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
